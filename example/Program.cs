@@ -4,8 +4,8 @@ using UnityEngine;
 
 var host = Scene.Build();
 var model = host.GetComponent<EvvavoModel>();
-var autoCapsuleCollider = host.GetComponent<AutoCapsuleCollider>();
 var capsule = host.GetComponent<CapsuleCollider>();
+var autoCapsuleCollider = host.GetComponent<AutoCapsuleCollider>();
 var placeholders = host.GetComponent<PlaceholderColliders>();
 var head = host.GetComponentsInChildren<Transform>()[4];
 
@@ -37,8 +37,7 @@ void Frame(string step)
     Scene.Step(host);
     Scene.Step(client);
     Scene.Sync(host.GetComponent<NetworkEvvavoModel>(), client.GetComponent<NetworkEvvavoModel>());
-    var clip = model.Animation.clip;
-    var playing = model.Animation.isPlaying ? $"{clip.name} at {model.Animation[clip.name].time}" : "none";
-    Console.WriteLine($"{step,-23} host plays {playing,-11} client {clientModel.SetPlayTypeOption} {clientModel.SetLoopOption} x{clientModel.SetAnimationSpeed}"
+    var clip = model.Animation.isPlaying ? $"{model.Animation.clip.name} at {model.Animation["Wave"].time}" : "none";
+    Console.WriteLine($"{step,-23} host plays {clip,-11} client {clientModel.SetPlayTypeOption} {clientModel.SetLoopOption} x{clientModel.SetAnimationSpeed}"
         + $" | capsule {capsule.center} h {capsule.height} r {capsule.radius} | IsTrigger {autoCapsuleCollider.IsTrigger}/{placeholders.IsTrigger}");
 }

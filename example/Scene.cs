@@ -3,14 +3,10 @@ using System.Reflection;
 using Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb;
 using UnityEngine;
 
-/// <summary>
-/// The engine's part: builds a model as a scene would and sends the engine's messages.
-/// </summary>
 public static class Scene
 {
     /// <summary>
-    /// Clips Idle and Wave; bones Spine, Hand and Head below the root bone Hips. Without a host the
-    /// model spawns as the server, with one as a client whose NetworkVariables hold the host's values.
+    /// Without a host the model spawns as the server, with one as a client holding its values.
     /// </summary>
     public static GameObject Build(NetworkEvvavoModel host = null)
     {

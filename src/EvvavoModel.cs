@@ -6,8 +6,7 @@ using UnityEngine;
 namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
 {
     /// <summary>
-    /// Plays the Animation's clips by their order in it. The settings apply to the current clip
-    /// when it plays and on every Update, so a change made mid-clip takes effect.
+    /// The settings apply to the current clip when it plays and on every Update.
     /// </summary>
     public class EvvavoModel : MonoBehaviour
     {

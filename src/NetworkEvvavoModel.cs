@@ -39,8 +39,11 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
             }
             else
             {
-                // Clients subscribe only here, so changes made before spawn arrive as the spawned
-                // values, not as change callbacks.
+                // Changes made before spawn arrive as the spawned values, not as change callbacks,
+                // so they are copied first.
+                _targetBehaviour.SetPlayTypeOption = SetPlayTypeOption.Value;
+                _targetBehaviour.SetLoopOption = SetLoopOption.Value;
+                _targetBehaviour.SetAnimationSpeed = SetAnimationSpeed.Value;
                 SetPlayTypeOption.OnValueChanged += OnSetPlayTypeOptionChanged;
                 SetLoopOption.OnValueChanged += OnSetLoopOptionChanged;
                 SetAnimationSpeed.OnValueChanged += OnSetAnimationSpeedChanged;
@@ -96,9 +99,10 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
                 SetAnimationSpeed.Value = _targetBehaviour.SetAnimationSpeed;
             }
 
-            // Play state is detected by polling: only a change in isPlaying sends an RPC, so
-            // clients are told once per start or stop.
-            if (_isPlaying != _targetBehaviour.Animation.isPlaying)
+            // Play state is detected by polling: a change in isPlaying or in the playing clip sends
+            // an RPC, so clients are told once per start or clip.
+            if (_isPlaying != _targetBehaviour.Animation.isPlaying
+                || (_isPlaying && _targetBehaviour.Animation.clip != _currentAnimationClip))
             {
                 _isPlaying = _targetBehaviour.Animation.isPlaying;
 
@@ -108,7 +112,7 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
                 {
                     PlayClientRpc();
                 }
-                else
+                else if (_isPlaying)
                 {
                     _currentAnimationClip = _targetBehaviour.Animation.clip;
                     var animationClipWithIndex = _targetBehaviour.Animations.Where(animationClip => animationClip.Value == _currentAnimationClip);

@@ -1,6 +1,5 @@
-// Stands in for the Unity engine (UnityEngine): only the members this project and its example call.
-// No rendering, physics, rotation or scale: a position is a world position as set, and
-// InverseTransformPoint undoes the translation only. No time passes by itself in an Animation.
+// Stands in for the Unity engine (UnityEngine). No rotation or scale: InverseTransformPoint undoes
+// the translation only. No time passes by itself in an Animation.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using Xunit;
 public class Tests
 {
     [Fact]
-    public void ModelPlaysClipByIndexPausesResumesAndStops()
+    public void HostPlaysClipByIndexPausesResumesAndStops()
     {
         var host = Scene.Build();
         var model = host.GetComponent<EvvavoModel>();
@@ -16,7 +16,6 @@ public class Tests
         model.OnStopped += index => events.Add($"stopped {index}");
         model.SetAnimationSpeed = 2;
         model.SetLoopOption = EvvavoModel.LoopOptions.Once;
-
         model.SetAnimationByIndex(1);
         Scene.Step(host);
         var wave = model.Animation["Wave"];
@@ -24,6 +23,7 @@ public class Tests
 
         wave.time = 0.5f;
         model.PauseAnimation();
+        Scene.Step(host);
         Assert.False(model.Animation.isPlaying);
         model.PlayAnimation();
         Assert.Equal((true, 0.5f), (model.Animation.isPlaying, wave.time));
@@ -36,7 +36,7 @@ public class Tests
     }
 
     [Fact]
-    public void CapsuleFitsBonesInRootSpaceUntilToggledOff()
+    public void CapsuleFitsBonesInRootSpaceUntilToggledOffAndCollapsesWithoutRoot()
     {
         var host = Scene.Build();
         var capsule = host.GetComponent<CapsuleCollider>();
@@ -54,6 +54,11 @@ public class Tests
         head.position = new Vector3(10, 2, 0);
         Scene.Step(host);
         Assert.Equal((false, true, 2f), (capsule.enabled, capsule.isTrigger, capsule.height));
+
+        autoCapsuleCollider.Toggle(true);
+        Scene.Set(autoCapsuleCollider, "Root", null);
+        Scene.Step(host);
+        Assert.Equal((Vector3.zero, 0f, 0f), (capsule.center, capsule.height, capsule.radius));
     }
 
     [Fact]
@@ -70,27 +75,21 @@ public class Tests
     }
 
     [Fact]
-    public void HostWritesModelSettingsIntoNetworkVariables()
+    public void NetworkCarriesSettingsFromHostModelToClientModelUntilDespawned()
     {
         var host = Scene.Build();
-        var network = host.GetComponent<NetworkEvvavoModel>();
-        Assert.Equal(1f, network.SetAnimationSpeed.Value);
-
-        host.GetComponent<EvvavoModel>().SetPlayTypeOption = EvvavoModel.AnimationPlayTypeOptions.CrossFade;
+        var hostNetwork = host.GetComponent<NetworkEvvavoModel>();
+        Assert.Equal(1f, hostNetwork.SetAnimationSpeed.Value);
+        host.GetComponent<EvvavoModel>().SetAnimationSpeed = 2;
         Scene.Step(host);
-        Assert.Equal(EvvavoModel.AnimationPlayTypeOptions.CrossFade, network.SetPlayTypeOption.Value);
-    }
+        Assert.Equal(2f, hostNetwork.SetAnimationSpeed.Value);
 
-    [Fact]
-    public void ClientCopiesNetworkVariablesUntilDespawned()
-    {
-        var host = Scene.Build();
-        var client = Scene.Build(host.GetComponent<NetworkEvvavoModel>());
+        var client = Scene.Build(hostNetwork);
         var network = client.GetComponent<NetworkEvvavoModel>();
         var model = client.GetComponent<EvvavoModel>();
+        Assert.Equal(2f, model.SetAnimationSpeed);
         network.SetLoopOption.Value = EvvavoModel.LoopOptions.Once;
         Assert.Equal(EvvavoModel.LoopOptions.Once, model.SetLoopOption);
-
         network.OnNetworkDespawn();
         network.SetLoopOption.Value = EvvavoModel.LoopOptions.Looped;
         Assert.Equal(EvvavoModel.LoopOptions.Once, model.SetLoopOption);
