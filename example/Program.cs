@@ -37,7 +37,7 @@ void Frame(string step)
     Scene.Step(host);
     Scene.Step(client);
     Scene.Sync(host.GetComponent<NetworkEvvavoModel>(), client.GetComponent<NetworkEvvavoModel>());
-    var clip = model.Animation.isPlaying ? $"{model.Animation.clip.name} at {model.Animation["Wave"].time}" : "none";
+    var clip = model.Animation.isPlaying ? $"{model.Animation.clip.name} at {model.Animation[model.Animation.clip.name].time}" : "none";
     Console.WriteLine($"{step,-23} host plays {clip,-11} client {clientModel.SetPlayTypeOption} {clientModel.SetLoopOption} x{clientModel.SetAnimationSpeed}"
         + $" | capsule {capsule.center} h {capsule.height} r {capsule.radius} | IsTrigger {autoCapsuleCollider.IsTrigger}/{placeholders.IsTrigger}");
 }

@@ -56,6 +56,7 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
         public void SetAnimationByIndex(int index)
         {
             Animation.clip = Animations[index];
+            // Resumes at time zero, so the clip plays from its start even if it was playing.
             _pausedTime = 0.0f;
             PlayAnimation();
         }
