@@ -5,9 +5,6 @@ using UnityEngine;
 
 public static class Scene
 {
-    /// <summary>
-    /// Without a host the model spawns as the server, with one as a client holding its values.
-    /// </summary>
     public static GameObject Build(NetworkEvvavoModel host = null)
     {
         var model = new GameObject(host ? "Client" : "Host");
@@ -48,9 +45,6 @@ public static class Scene
         Send(model, "FixedUpdate");
     }
 
-    /// <summary>
-    /// The network's part: copies the host's NetworkVariable values into the client's.
-    /// </summary>
     public static void Sync(NetworkEvvavoModel host, NetworkEvvavoModel client)
     {
         client.SetPlayTypeOption.Value = host.SetPlayTypeOption.Value;

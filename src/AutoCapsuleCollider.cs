@@ -89,13 +89,14 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
         private static void UpdateCollider(CapsuleCollider capsule, Bounds bounds, GameObject gameObject)
         {
             // Bounds are world-space but capsule fields are local to Root's transform, so the
-            // corners are converted first; with Root missing the empty bounds stay as they are.
-            // This assumes the capsule sits on Root or shares its space.
+            // corners are converted, then reordered as a turned Root swaps them; with Root missing
+            // the empty bounds stay as they are. This assumes the capsule sits on Root or shares
+            // its space.
             if (gameObject)
             {
                 var localMin = gameObject.transform.InverseTransformPoint(bounds.min);
                 var localMax = gameObject.transform.InverseTransformPoint(bounds.max);
-                bounds.SetMinMax(localMin, localMax);
+                bounds.SetMinMax(Vector3.Min(localMin, localMax), Vector3.Max(localMin, localMax));
             }
 
             capsule.center = bounds.center;

@@ -1,5 +1,5 @@
-// Stands in for the Unity engine (UnityEngine). No rotation or scale: InverseTransformPoint undoes
-// the translation only. No time passes by itself in an Animation.
+// Stands in for the Unity engine (UnityEngine). No scale, and a Transform turns about y only. No
+// time passes by itself in an Animation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,14 @@ namespace UnityEngine
         private readonly List<Transform> _children = new();
 
         public Vector3 position { get; set; }
-        public Vector3 InverseTransformPoint(Vector3 point) => point - position;
+        public Vector3 eulerAngles { get; set; }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            var (offset, angle) = (point - position, eulerAngles.y * MathF.PI / 180);
+            return new(offset.x * MathF.Cos(angle) - offset.z * MathF.Sin(angle), offset.y, offset.x * MathF.Sin(angle) + offset.z * MathF.Cos(angle));
+        }
+
         internal IEnumerable<Transform> SelfAndDescendants() => _children.SelectMany(c => c.SelfAndDescendants()).Prepend(this);
 
         public Transform parent

@@ -56,6 +56,10 @@ public class Tests
         Assert.Equal((false, true, 2f), (capsule.enabled, capsule.isTrigger, capsule.height));
 
         autoCapsuleCollider.Toggle(true);
+        host.transform.eulerAngles = new Vector3(0, 180, 0);
+        Scene.Step(host);
+        Assert.Equal(0.25f, capsule.radius);
+
         Scene.Set(autoCapsuleCollider, "Root", null);
         Scene.Step(host);
         Assert.Equal((Vector3.zero, 0f, 0f), (capsule.center, capsule.height, capsule.radius));
