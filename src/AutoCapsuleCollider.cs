@@ -37,16 +37,16 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
         /// Returns an empty Bounds when Root is missing or no skinned mesh has a root bone with
         /// children, which collapses the capsule to the local origin.
         /// </summary>
-        private static Bounds CalculateBounds(GameObject gameObject)
+        private static Bounds CalculateBounds(GameObject root)
         {
             var transformsList = new List<Transform>();
 
-            if (!gameObject)
+            if (!root)
             {
                 return new Bounds();
             }
 
-            foreach (var skinnedMeshRenderer in gameObject.GetComponentsInChildren<SkinnedMeshRenderer>())
+            foreach (var skinnedMeshRenderer in root.GetComponentsInChildren<SkinnedMeshRenderer>())
             {
                 if (!skinnedMeshRenderer)
                 {
@@ -86,16 +86,16 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
             return bounds;
         }
         
-        private static void UpdateCollider(CapsuleCollider capsule, Bounds bounds, GameObject gameObject)
+        private static void UpdateCollider(CapsuleCollider capsule, Bounds bounds, GameObject root)
         {
             // Bounds are world-space but capsule fields are local to Root's transform, so the
             // corners are converted, then reordered as a turned Root swaps them; with Root missing
             // the empty bounds stay as they are. This assumes the capsule sits on Root or shares
             // its space.
-            if (gameObject)
+            if (root)
             {
-                var localMin = gameObject.transform.InverseTransformPoint(bounds.min);
-                var localMax = gameObject.transform.InverseTransformPoint(bounds.max);
+                var localMin = root.transform.InverseTransformPoint(bounds.min);
+                var localMax = root.transform.InverseTransformPoint(bounds.max);
                 bounds.SetMinMax(Vector3.Min(localMin, localMax), Vector3.Max(localMin, localMax));
             }
 
