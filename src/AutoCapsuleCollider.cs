@@ -60,8 +60,7 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
                 }
 
                 // The root bone itself is excluded; only its descendants contribute to the bounds.
-                var boneTransformsList = rootBone.GetComponentsInChildren<Transform>().Where(x => x != rootBone);
-                transformsList.AddRange(boneTransformsList);
+                transformsList.AddRange(rootBone.GetComponentsInChildren<Transform>().Where(x => x != rootBone));
             }
 
             var firstTransform = transformsList.FirstOrDefault();

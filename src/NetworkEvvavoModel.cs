@@ -115,10 +115,9 @@ namespace Evvavo.Types.EvvavoModel_cc40f198fdd24b7c94cac1455df48feb
                 else if (_isPlaying)
                 {
                     _currentAnimationClip = _targetBehaviour.Animation.clip;
-                    var animationClipWithIndex = _targetBehaviour.Animations.Where(animationClip => animationClip.Value == _currentAnimationClip);
                     // First() throws if the playing clip is absent from Animations, so every clip
                     // played on the server must be registered there.
-                    PlayClientRpc(animationClipWithIndex.First().Key);
+                    PlayClientRpc(_targetBehaviour.Animations.Where(animationClip => animationClip.Value == _currentAnimationClip).First().Key);
                 }
             }
         }
